@@ -1,0 +1,185 @@
+using HarmonyLib;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Reflection.Emit;
+using TaleWorlds.Localization;
+using TaleWorlds.TwoDimension;
+
+namespace FarsiSupport.Bannerlord
+{
+    /// <summary>
+    /// After rich text is split into lines, reverses the line order when the text holds
+    /// Arabic-script characters. Nothing happens for English or when no language is active.
+    /// </summary>
+    [HarmonyPatch(typeof(RichText), "CalculateTextOutput")]
+    public static class PatchRichTextLines
+    {
+        [HarmonyPostfix]
+        public static void LineRe(object __instance)
+        {
+            FarsiSettingsVar.UpdateFromSettings();
+            string ae = MBTextManager.ActiveTextLanguage;
+            if (ae == "English" || ae == null) return;
+            if (__instance == null) return;
+
+            var type = __instance.GetType();
+
+            // These members are reached by reflection by name; if any is missing, the layout is
+            // left as is.
+            var valueProp = AccessTools.Property(type, "Value");
+            if (valueProp == null) return;
+            if (!(valueProp.GetValue(__instance) is string text) || string.IsNullOrEmpty(text)) return;
+
+            if (!lib.FarsiTextUtil.AnyArabic(text)) return;
+
+            var textOutputProp = AccessTools.Property(type, "TextOutput");
+            if (textOutputProp == null) return;
+
+            var textOutput = textOutputProp.GetValue(__instance);
+            if (textOutput == null) return;
+
+            var tokensField = AccessTools.Field(textOutput.GetType(), "_tokensWithLines");
+            if (tokensField == null) return;
+
+            var tokensObj = tokensField.GetValue(textOutput);
+            if (!(tokensObj is IList tokensList) || tokensList.Count <= 1) return;
+
+            int count = tokensList.Count;
+            for (int i = 0, j = count - 1; i < j; i++, j--)
+            {
+                (tokensList[j], tokensList[i]) = (tokensList[i], tokensList[j]);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Patches Text.RecalculateTextMesh(float) so that its TextOutput's line list is reversed just
+    /// before the mesh is refreshed from it.
+    /// </summary>
+    [HarmonyPatch]
+    public static class PatchTextLines
+    {
+        public static MethodBase TargetMethod()
+        {
+            Type type = AccessTools.TypeByName("TaleWorlds.TwoDimension.Text");
+            if (type == null) return null;
+            var method = AccessTools.Method(type, "RecalculateTextMesh", new Type[] { typeof(float) });
+            return method;
+        }
+
+        /// <summary>
+        /// Any failed lookup returns the IL unchanged, so the method runs unpatched.
+        /// </summary>
+        [HarmonyTranspiler]
+        public static IEnumerable<CodeInstruction> Transpiler(IEnumerable<CodeInstruction> instructions)
+        {
+            var list = new List<CodeInstruction>(instructions);
+
+            var dynMethod = AccessTools.Method(typeof(PatchTextLines), nameof(ReverseTokens));
+            if (dynMethod == null)
+            {
+                return list;
+            }
+
+            var textOutputType = AccessTools.TypeByName("TaleWorlds.TwoDimension.TextOutput");
+            if (textOutputType == null)
+            {
+                return list;
+            }
+
+            var textOutputCtor = textOutputType.GetConstructor(new[] { typeof(float) });
+            if (textOutputCtor == null)
+            {
+                return list;
+            }
+
+            LocalBuilder textOutputLocal = null;
+            // Finds the local that receives new TextOutput(float). Only stloc or stloc.s carrying
+            // a local operand is recognized; otherwise nothing is inserted.
+            for (int i = 0; i < list.Count - 1; i++)
+            {
+                var instr = list[i];
+                if (instr.opcode == OpCodes.Newobj)
+                {
+                    if (instr.operand is ConstructorInfo ctor && ctor == textOutputCtor)
+                    {
+                        var next = list[i + 1];
+                        if (next.opcode == OpCodes.Stloc_S || next.opcode == OpCodes.Stloc)
+                        {
+                            if (next.operand is LocalBuilder lb)
+                            {
+                                textOutputLocal = lb;
+                                break;
+                            }
+                        }
+                    }
+                }
+            }
+
+            if (textOutputLocal == null)
+            {
+                return list;
+            }
+
+            for (int i = 0; i < list.Count; i++)
+            {
+                var inlist = list[i];
+                if (inlist.opcode == OpCodes.Callvirt)
+                {
+                    if (inlist.operand is MethodInfo minfo)
+                    {
+                        var declType = minfo.DeclaringType;
+                        var nameMatch = minfo.Name == "Refresh";
+                        if (declType != null && declType.FullName == "TaleWorlds.TwoDimension.TextMeshGenerator" && nameMatch)
+                        {
+                            // This pair goes before each Refresh call. ReverseTokens consumes the
+                            // pushed local and returns void, so the stack that Refresh sees is
+                            // unchanged.
+                            list.Insert(i, new CodeInstruction(OpCodes.Ldloc_S, textOutputLocal));
+                            list.Insert(i + 1, new CodeInstruction(OpCodes.Call, dynMethod));
+                            // Skips the two inserted instructions; together with the loop's own
+                            // increment, this also steps over the Refresh call, so it is never
+                            // matched again.
+                            i += 2;
+                        }
+                    }
+                }
+            }
+
+            return list;
+        }
+
+        private static readonly Type TextOutputType = AccessTools.TypeByName("TaleWorlds.TwoDimension.TextOutput");
+        private static readonly PropertyInfo LineCountProperty = TextOutputType?
+            .GetProperty("LineCount", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
+        /// <summary>
+        /// Unlike the RichText postfix, this makes no Arabic-script check: every non-English
+        /// language with more than one line gets reversed.
+        /// </summary>
+        public static void ReverseTokens(object textOutputObj)
+        {
+            FarsiSettingsVar.UpdateFromSettings();
+            string ae = MBTextManager.ActiveTextLanguage;
+            if (ae == "English" || ae == null) return;
+            if (textOutputObj == null || LineCountProperty == null) return;
+
+            object val = LineCountProperty.GetValue(textOutputObj);
+            if (!(val is int lineCount) || lineCount <= 1) return;
+
+            var field = AccessTools.Field(textOutputObj.GetType(), "_tokensWithLines");
+            if (field == null) return;
+
+            var tokensObj = field.GetValue(textOutputObj);
+            if (!(tokensObj is IList tokensList) || tokensList.Count <= 1) return;
+
+            int count = tokensList.Count;
+            for (int i = 0, j = count - 1; i < j; i++, j--)
+            {
+                (tokensList[j], tokensList[i]) = (tokensList[i], tokensList[j]);
+            }
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using HarmonyLib;
+using TaleWorlds.TwoDimension;
+using static FarsiSupport.lib.FarsiTextUtil;
+
+namespace FarsiSupport.Bannerlord
+{
+
+    [HarmonyPatch(typeof(Text), "set_Value")]
+    public static class PatchTDtext
+    {
+        /// <summary>
+        /// Holds the last shaped output. A value equal to it is already shaped and passes through,
+        /// so it is not shaped twice. Only one value is remembered.
+        /// </summary>
+        static string oldtext3 = "";
+
+        [HarmonyPrefix]
+        public static void PrefixText(ref string value)
+        {
+
+            // Empty, single-space, "NULL" and "." values are left alone without reading settings.
+            if (string.IsNullOrEmpty(value) || value == " " || value == "NULL" || value == ".")
+            {
+                return;
+            }
+
+            if (oldtext3 == value)
+            {
+                return;
+            }
+
+            FarsiSettingsVar.UpdateFromSettings();
+
+            if (FarsiSupport.lib.FarsiTextUtil.ContainsArabic(value))
+            {
+                value = FarsiSupport.lib.FarsiTextUtil.ARtextformat(value, FarsiSettingsVar.Uch[0], FarsiSettingsVar.Uch[1], "");
+                oldtext3 = value;
+            }
+        }
+    }
+
+    [HarmonyPatch(typeof(RichText), "set_Value")]
+    public static class PatchTDRichText
+    {
+        static string oldtext2 = "";
+
+        [HarmonyPrefix]
+        public static void PrefixRichText(ref string value)
+        {
+
+            if (string.IsNullOrEmpty(value) || value == " " || value == "NULL" || value == ".")
+            {
+                return;
+            }
+
+            if (oldtext2 == value)
+            {
+                return;
+            }
+
+            FarsiSettingsVar.UpdateFromSettings();
+
+            if (FarsiSupport.lib.FarsiTextUtil.ContainsArabic(value))
+            {
+                // Isolate runs with the '<' and '>' delimiters before ARtextformat, so formatting
+                // receives its result.
+                value = FarsiSupport.lib.FarsiTextUtil.Isolate(value, '<', '>');
+                value = FarsiSupport.lib.FarsiTextUtil.ARtextformat(value, FarsiSettingsVar.Uch[0], FarsiSettingsVar.Uch[1], "");
+                oldtext2 = value;
+            }
+        }
+    }
+}
