@@ -2,7 +2,6 @@ using MCM.Abstractions;
 using MCM.Abstractions.Attributes;
 using MCM.Abstractions.Attributes.v2;
 using MCM.Abstractions.Base.Global;
-using MCM.Abstractions.Base.PerSave;
 using System;
 using FarsiSupport.lib;
 using FarsiSupport.Bannerlord;
@@ -91,13 +90,13 @@ namespace FarsiSupport
             string size1 = Instance.Fontsize1.ToString("0.00");
             string size2 = Instance.Fontsize2.ToString("0.00");
             bool textFontUpdated = false;
-            FontManager.UpdateFontSettings(Instance.Font1.SelectedValue, size1, 1, ref textFontUpdated);
+            FontManager.UpdateFontSettings(Instance.Font1.SelectedValue, size1, 1, out textFontUpdated);
             bool menuFontUpdated = false;
             // The menu font is written only after the text font update reports success. The
             // restart message depends on that alone, not on menuFontUpdated.
             if (textFontUpdated)
             {
-                FontManager.UpdateFontSettings(Instance.Font2.SelectedValue, size2, 2, ref menuFontUpdated);
+                FontManager.UpdateFontSettings(Instance.Font2.SelectedValue, size2, 2, out menuFontUpdated);
                 ArMBUtil.ShowLocalizedMessage("{=ARS_10071}تغییرات اعمال شدند. بازی را دوباره راه اندازی کنید", ArMBUtil.Green);
             }
         };

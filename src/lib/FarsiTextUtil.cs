@@ -172,6 +172,18 @@ namespace FarsiSupport.lib
 
         #endregion
 
+        #region ToUtf32Array
+
+        ///<summary>Converts a native .NET UTF-16 string to a UTF-32 Unicode code point array.</summary>
+        public static uint[] ToUtf32Array(this string text)
+        {
+            // One slot per code point: a surrogate pair becomes one code point, and a lone
+            // surrogate becomes U+FFFD.
+            return text.EnumerateRunes().Select(rune => (uint)rune.Value).ToArray();
+        }
+
+        #endregion
+
         #region ContainsArabic
 
         // Check if the string contains Arabic characters

@@ -1,0 +1,127 @@
+// Stand-in for the MCM settings library's API, which no registry serves: the settings base
+// classes, the dropdown and the attributes that describe a setting to the menu.
+using System;
+using System.Collections.Generic;
+
+namespace MCM.Abstractions.Base.Global
+{
+    /// <summary>Settings shared by every save. Instance is the one object of T, created on its first read.</summary>
+    public abstract class GlobalSettings<T> where T : GlobalSettings<T>, new()
+    {
+        private static T _instance;
+
+        public static T Instance => _instance ??= new T();
+
+        public abstract string Id { get; }
+
+        public abstract string DisplayName { get; }
+
+        public virtual string FolderName => "";
+
+        public virtual string FormatType => "json";
+    }
+
+    /// <summary>Global settings whose menu entries come from the attributes on their properties.</summary>
+    public abstract class AttributeGlobalSettings<T> : GlobalSettings<T> where T : GlobalSettings<T>, new()
+    {
+    }
+}
+
+namespace MCM.Common
+{
+    /// <summary>A list of choices with one selected.</summary>
+    public class Dropdown<T> : List<T>
+    {
+        public Dropdown(IEnumerable<T> values, int selectedIndex) : base(values)
+        {
+            SelectedIndex = selectedIndex;
+        }
+
+        public int SelectedIndex { get; set; }
+
+        /// <summary>Setting a value that is not in the list leaves the selection as it was.</summary>
+        public T SelectedValue
+        {
+            get => SelectedIndex >= 0 && SelectedIndex < Count ? this[SelectedIndex] : default;
+            set
+            {
+                int index = IndexOf(value);
+                if (index >= 0)
+                {
+                    SelectedIndex = index;
+                }
+            }
+        }
+    }
+}
+
+namespace MCM.Abstractions.Attributes
+{
+    [AttributeUsage(AttributeTargets.Property)]
+    public sealed class SettingPropertyGroupAttribute : Attribute
+    {
+        public SettingPropertyGroupAttribute(string groupName)
+        {
+            GroupName = groupName;
+        }
+
+        public string GroupName { get; }
+    }
+}
+
+namespace MCM.Abstractions.Attributes.v2
+{
+    /// <summary>What every setting's attribute carries: the name the menu shows and its options.</summary>
+    public abstract class BaseSettingPropertyAttribute : Attribute
+    {
+        protected BaseSettingPropertyAttribute(string displayName)
+        {
+            DisplayName = displayName;
+        }
+
+        public string DisplayName { get; }
+
+        public string HintText { get; set; } = "";
+
+        public bool RequireRestart { get; set; } = true;
+
+        public int Order { get; set; } = -1;
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public sealed class SettingPropertyTextAttribute : BaseSettingPropertyAttribute
+    {
+        public SettingPropertyTextAttribute(string displayName) : base(displayName) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public sealed class SettingPropertyDropdownAttribute : BaseSettingPropertyAttribute
+    {
+        public SettingPropertyDropdownAttribute(string displayName) : base(displayName) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public sealed class SettingPropertyFloatingIntegerAttribute : BaseSettingPropertyAttribute
+    {
+        public SettingPropertyFloatingIntegerAttribute(string displayName, float minValue, float maxValue, string valueFormat) : base(displayName)
+        {
+            MinValue = minValue;
+            MaxValue = maxValue;
+            ValueFormat = valueFormat;
+        }
+
+        public float MinValue { get; }
+
+        public float MaxValue { get; }
+
+        public string ValueFormat { get; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property)]
+    public sealed class SettingPropertyButtonAttribute : BaseSettingPropertyAttribute
+    {
+        public SettingPropertyButtonAttribute(string displayName) : base(displayName) { }
+
+        public string Content { get; set; } = "";
+    }
+}
