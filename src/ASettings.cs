@@ -103,7 +103,7 @@ namespace FarsiSupport
 
         [SettingPropertyGroup("{=ARS_10051}Farsi Text Settings")]
         [SettingPropertyDropdown("{=ARS_10058}How to format text", HintText ="{=ARS_10059}Better choose ‘FSI’,Change to ‘ALM or LTR’ if texts are showing incorrectly. ", RequireRestart = false, Order = 3)]
-        public Dropdown<string> TextMode { get; set; } = default;
+        public Dropdown<string> TextMode { get; set; } = new Dropdown<string>(new[] { "FSI", "ALM", "LRE", "RLE", "LTR", "RTL" }, 0);
 
         public static void OnLoadsetting()
         {
