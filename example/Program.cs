@@ -1,9 +1,13 @@
 // Plays the game's part for the module: loads it from its SubModule.xml in a game folder laid out
-// as the game's, shows texts in the stand-in widgets and opens the initial screen.
+// as the game's, shows texts in the stand-in widgets and opens the initial screen; then plays the
+// MCM settings menu's part: shows the module's settings and applies the choices given.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Xml.Linq;
+using FarsiSupport;
+using MCM.Common;
 using TaleWorlds.Localization;
 using TaleWorlds.MountAndBlade;
 using TaleWorlds.TwoDimension;
@@ -17,10 +21,15 @@ public static class Program
     {
         if (args.Length < 2 || !Directory.Exists(Path.Combine(args[0], "Modules")))
         {
-            Console.Error.WriteLine("usage: example GAME_FOLDER LANGUAGE < texts (one a line); GAME_FOLDER holds Modules/");
+            Console.Error.WriteLine("usage: example GAME_FOLDER LANGUAGE [TEXT_MODE [TEXT_FONT [MENU_FONT [TEXT_SIZE [MENU_SIZE]]]]] < texts (one a line); GAME_FOLDER holds Modules/");
             return 2;
         }
         MBSubModuleBase module = Start(args[0], args[1]);
+        ASettings settings = ASettings.Instance;
+        if (args.Length > 2)
+        {
+            settings.TextMode.SelectedValue = args[2];
+        }
 
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -35,7 +44,30 @@ public static class Program
         // The initial screen, then again as on returning to the main menu.
         Call(module, "OnBeforeInitialModuleScreenSetAsRoot");
         Call(module, "OnBeforeInitialModuleScreenSetAsRoot");
+        PrintSettings(settings);
+
+        if (args.Length > 3)
+        {
+            settings.Font1.SelectedValue = args[3];
+            if (args.Length > 4) settings.Font2.SelectedValue = args[4];
+            PrintSettings(settings);
+            if (args.Length > 5) settings.Fontsize1 = float.Parse(args[5], CultureInfo.InvariantCulture);
+            if (args.Length > 6) settings.Fontsize2 = float.Parse(args[6], CultureInfo.InvariantCulture);
+            Console.WriteLine("Apply");
+            settings.Upfont();
+            PrintSettings(settings);
+        }
         return 0;
+    }
+
+    /// <summary>Prints the settings as the menu draws them, reading the fonts before their sizes.</summary>
+    static void PrintSettings(ASettings settings)
+    {
+        Dropdown<string> font1 = settings.Font1, font2 = settings.Font2;
+        Console.WriteLine("Fonts: " + string.Join(", ", font1));
+        Console.WriteLine($"Font1: {font1.SelectedValue}  Fontsize1: {settings.Fontsize1.ToString("0.00", CultureInfo.InvariantCulture)}");
+        Console.WriteLine($"Font2: {font2.SelectedValue}  Fontsize2: {settings.Fontsize2.ToString("0.00", CultureInfo.InvariantCulture)}");
+        Console.WriteLine($"TextMode: {settings.TextMode.SelectedValue}  Lang: {settings.Lang}");
     }
 
     /// <summary>

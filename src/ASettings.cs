@@ -86,9 +86,10 @@ namespace FarsiSupport
         [SettingPropertyButton("{=ARS_10062}Font update", Content = "{=ARS_10061}Apply", HintText = "{=ARS_10060}Restart the game after applying the changes", RequireRestart = true, Order = 6)]
         public Action Upfont { get; set; } = () =>
         {
-            // Sizes go to FontManager as two-decimal strings, e.g. 0.8 becomes "0.80".
-            string size1 = Instance.Fontsize1.ToString("0.00");
-            string size2 = Instance.Fontsize2.ToString("0.00");
+            // Sizes go to FontManager as invariant two-decimal strings, e.g. 0.8 becomes "0.80"
+            // under any system locale, so Updatescale can read them back.
+            string size1 = Instance.Fontsize1.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+            string size2 = Instance.Fontsize2.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
             bool textFontUpdated = false;
             FontManager.UpdateFontSettings(Instance.Font1.SelectedValue, size1, 1, out textFontUpdated);
             bool menuFontUpdated = false;

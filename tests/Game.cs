@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using FarsiSupport;
+using TaleWorlds.Localization;
 using TaleWorlds.MountAndBlade;
 using Xunit;
 
@@ -19,8 +21,16 @@ static class Game
         Module = Program.Start(Folder, "Persian");
     }
 
-    /// <summary>Copies the sample's files over the folder, undoing what earlier tests wrote.</summary>
-    public static void Lay()
+    /// <summary>Undoes what earlier tests changed: the sample's files, Persian active, text mode FSI.</summary>
+    public static void Reset()
+    {
+        Lay();
+        MBTextManager.ActiveTextLanguage = "Persian";
+        ASettings.Instance.TextMode.SelectedValue = "FSI";
+        FarsiSettingsVar.UpdateFromSettings();
+    }
+
+    static void Lay()
     {
         string sample = Path.Combine(AppContext.BaseDirectory, "game");
         foreach (string file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using FarsiSupport;
 using HarmonyLib;
 using TaleWorlds.Localization;
 using TaleWorlds.TwoDimension;
@@ -13,8 +14,7 @@ public class ModuleTests
 
     public ModuleTests()
     {
-        _ = Game.Module;
-        MBTextManager.ActiveTextLanguage = "Persian";
+        Game.Reset();
     }
 
     /// <summary>The lines that value wraps into, top to bottom, as the widgets lay it out.</summary>
@@ -66,7 +66,7 @@ public class ModuleTests
     }
 
     [Fact]
-    public void InitialScreenShowsActivationOnceAndTheLinkEveryTime()
+    public void InitialScreenFillsTheFontsAndShowsActivationOnce()
     {
         string log = Game.Log(() =>
         {
@@ -75,5 +75,12 @@ public class ModuleTests
         });
         Assert.Single(Regex.Matches(log, @"^\[#42D472\] ", RegexOptions.Multiline));
         Assert.Equal(2, Regex.Matches(log, @"^\[#FF7F00\] .*Farsisupport$", RegexOptions.Multiline).Count);
+
+        // Native's font is not among them; the text font comes from the first Map, the menu font from the last.
+        ASettings settings = ASettings.Instance;
+        Assert.Equal(new[] { "Kufi", "Naskh" }, settings.Font1.Order());
+        Assert.Equal(new[] { "Kufi", "Naskh" }, settings.Font2.Order());
+        Assert.Equal("Naskh", settings.Font1.SelectedValue);
+        Assert.Equal("Kufi", settings.Font2.SelectedValue);
     }
 }
