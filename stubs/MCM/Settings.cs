@@ -60,27 +60,15 @@ namespace MCM.Abstractions.Attributes
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class SettingPropertyGroupAttribute : Attribute
     {
-        public SettingPropertyGroupAttribute(string groupName)
-        {
-            GroupName = groupName;
-        }
-
-        public string GroupName { get; }
+        public SettingPropertyGroupAttribute(string groupName) { }
     }
 }
 
 namespace MCM.Abstractions.Attributes.v2
 {
-    /// <summary>What every setting's attribute carries: the name the menu shows and its options.</summary>
+    /// <summary>The options every setting's attribute takes; the stand-in menu reads none of them.</summary>
     public abstract class BaseSettingPropertyAttribute : Attribute
     {
-        protected BaseSettingPropertyAttribute(string displayName)
-        {
-            DisplayName = displayName;
-        }
-
-        public string DisplayName { get; }
-
         public string HintText { get; set; } = "";
 
         public bool RequireRestart { get; set; } = true;
@@ -91,36 +79,25 @@ namespace MCM.Abstractions.Attributes.v2
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class SettingPropertyTextAttribute : BaseSettingPropertyAttribute
     {
-        public SettingPropertyTextAttribute(string displayName) : base(displayName) { }
+        public SettingPropertyTextAttribute(string displayName) { }
     }
 
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class SettingPropertyDropdownAttribute : BaseSettingPropertyAttribute
     {
-        public SettingPropertyDropdownAttribute(string displayName) : base(displayName) { }
+        public SettingPropertyDropdownAttribute(string displayName) { }
     }
 
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class SettingPropertyFloatingIntegerAttribute : BaseSettingPropertyAttribute
     {
-        public SettingPropertyFloatingIntegerAttribute(string displayName, float minValue, float maxValue, string valueFormat) : base(displayName)
-        {
-            MinValue = minValue;
-            MaxValue = maxValue;
-            ValueFormat = valueFormat;
-        }
-
-        public float MinValue { get; }
-
-        public float MaxValue { get; }
-
-        public string ValueFormat { get; }
+        public SettingPropertyFloatingIntegerAttribute(string displayName, float minValue, float maxValue, string valueFormat) { }
     }
 
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class SettingPropertyButtonAttribute : BaseSettingPropertyAttribute
     {
-        public SettingPropertyButtonAttribute(string displayName) : base(displayName) { }
+        public SettingPropertyButtonAttribute(string displayName) { }
 
         public string Content { get; set; } = "";
     }
