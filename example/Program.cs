@@ -64,9 +64,9 @@ public static class Program
     static void PrintSettings(ASettings settings)
     {
         Dropdown<string> font1 = settings.Font1, font2 = settings.Font2;
-        Console.WriteLine("Fonts: " + string.Join(", ", font1));
-        Console.WriteLine($"Font1: {font1.SelectedValue}  Fontsize1: {settings.Fontsize1.ToString("0.00", CultureInfo.InvariantCulture)}");
-        Console.WriteLine($"Font2: {font2.SelectedValue}  Fontsize2: {settings.Fontsize2.ToString("0.00", CultureInfo.InvariantCulture)}");
+        Console.WriteLine("Fonts: " + string.Join(", ", font1 ?? new Dropdown<string>(new string[0], 0)));
+        Console.WriteLine($"Font1: {font1?.SelectedValue}  Fontsize1: {settings.Fontsize1.ToString("0.00", CultureInfo.InvariantCulture)}");
+        Console.WriteLine($"Font2: {font2?.SelectedValue}  Fontsize2: {settings.Fontsize2.ToString("0.00", CultureInfo.InvariantCulture)}");
         Console.WriteLine($"TextMode: {settings.TextMode.SelectedValue}  Lang: {settings.Lang}");
     }
 

@@ -40,10 +40,11 @@ namespace FarsiSupport
         {
             // The getter doubles as a change hook. The first read after the selection differs from
             // the last one seen calls Updatescale once for the text font (slot 1), and later reads
-            // with the same selection do nothing. _font1 must be assigned before any read.
+            // with the same selection do nothing. Until fonts are found, _font1 is null and so is
+            // the getter's result.
             get
             {
-                if (_lastFont1SelectedValue != _font1.SelectedValue)
+                if (_lastFont1SelectedValue != _font1?.SelectedValue)
                 {
                     _lastFont1SelectedValue = _font1.SelectedValue;
                     FontManager.Updatescale(_font1.SelectedValue, 1, "1");
@@ -66,7 +67,7 @@ namespace FarsiSupport
             // Same change hook as Font1, for the menu font (slot 2).
             get
             {
-                if (_lastFont2SelectedValue != _font2.SelectedValue)
+                if (_lastFont2SelectedValue != _font2?.SelectedValue)
                 {
                     _lastFont2SelectedValue = _font2.SelectedValue;
                     FontManager.Updatescale(_font2.SelectedValue, 2, "1");

@@ -134,15 +134,16 @@ namespace FarsiSupport.Bannerlord
                         var nameMatch = minfo.Name == "Refresh";
                         if (declType != null && declType.FullName == "TaleWorlds.TwoDimension.TextMeshGenerator" && nameMatch)
                         {
-                            // This pair goes before each Refresh call. ReverseTokens consumes the
-                            // pushed local and returns void, so the stack that Refresh sees is
-                            // unchanged.
+                            // These three go before each Refresh call. ReverseTokens consumes the
+                            // pushed local and the Text itself and returns void, so the stack that
+                            // Refresh sees is unchanged.
                             list.Insert(i, new CodeInstruction(OpCodes.Ldloc_S, textOutputLocal));
-                            list.Insert(i + 1, new CodeInstruction(OpCodes.Call, dynMethod));
-                            // Skips the two inserted instructions; together with the loop's own
+                            list.Insert(i + 1, new CodeInstruction(OpCodes.Ldarg_0));
+                            list.Insert(i + 2, new CodeInstruction(OpCodes.Call, dynMethod));
+                            // Skips the three inserted instructions; together with the loop's own
                             // increment, this also steps over the Refresh call, so it is never
                             // matched again.
-                            i += 2;
+                            i += 3;
                         }
                     }
                 }
@@ -156,15 +157,17 @@ namespace FarsiSupport.Bannerlord
             .GetProperty("LineCount", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 
         /// <summary>
-        /// Unlike the RichText postfix, this makes no Arabic-script check: every non-English
-        /// language with more than one line gets reversed.
+        /// Like the RichText postfix, this reverses the lines only when the Text's Value holds
+        /// Arabic-script characters and a language other than English is active.
         /// </summary>
-        public static void ReverseTokens(object textOutputObj)
+        public static void ReverseTokens(object textOutputObj, object textObj)
         {
             FarsiSettingsVar.UpdateFromSettings();
             string ae = MBTextManager.ActiveTextLanguage;
             if (ae == "English" || ae == null) return;
             if (textOutputObj == null || LineCountProperty == null) return;
+            var valueProp = AccessTools.Property(textObj.GetType(), "Value");
+            if (valueProp == null || !(valueProp.GetValue(textObj) is string text) || !lib.FarsiTextUtil.AnyArabic(text)) return;
 
             object val = LineCountProperty.GetValue(textOutputObj);
             if (!(val is int lineCount) || lineCount <= 1) return;
