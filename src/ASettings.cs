@@ -1,4 +1,3 @@
-using MCM.Abstractions;
 using MCM.Abstractions.Attributes;
 using MCM.Abstractions.Attributes.v2;
 using MCM.Abstractions.Base.Global;
@@ -16,7 +15,7 @@ namespace FarsiSupport
         /// MCM keeps saved values under this Id, FolderName and FormatType; changing any of them
         /// starts from a fresh settings set.
         /// </summary>
-        public override string Id => $"FarsiSupportSettings_v2";
+        public override string Id => "FarsiSupportSettings_v2";
 
         public override string DisplayName => FarsiTextUtil.ARtext("FarsiSupport v8.8.0", "rtl");
 

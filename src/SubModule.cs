@@ -1,10 +1,5 @@
 using FarsiSupport.Bannerlord;
-using HarmonyLib;
-
-using TaleWorlds.Localization;
 using TaleWorlds.MountAndBlade;
-
-using FarsiSupport.lib;
 
 namespace FarsiSupport
 {
@@ -36,11 +31,11 @@ namespace FarsiSupport
             // activation message once per session, while the next message appears every time.
             if(!ArabicSupportscreenload)
             {
-                ArMBUtil.ShowLocalizedMessage($"پشتیبانی فارسی فعال است", ArMBUtil.Green);
+                ArMBUtil.ShowLocalizedMessage("پشتیبانی فارسی فعال است", ArMBUtil.Green);
                 ArabicSupportscreenload = true;
             }
 
-            ArMBUtil.ShowLocalizedMessage($"Farsisupport در NexusMods: taldevia.68", ArMBUtil.Orange);
+            ArMBUtil.ShowLocalizedMessage("Farsisupport در NexusMods: taldevia.68", ArMBUtil.Orange);
 
         }
 

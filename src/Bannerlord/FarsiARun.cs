@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using FarsiSupport;
 using HarmonyLib;
 using FarsiSupport.lib;
 

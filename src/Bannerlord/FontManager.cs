@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using System.IO;
-using HarmonyLib;
 using MCM.Abstractions.Base.Global;
-using static FarsiSupport.lib.FarsiTextUtil;
 
 namespace FarsiSupport.Bannerlord
 {

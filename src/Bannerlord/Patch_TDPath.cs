@@ -1,6 +1,5 @@
 using HarmonyLib;
 using TaleWorlds.TwoDimension;
-using static FarsiSupport.lib.FarsiTextUtil;
 
 namespace FarsiSupport.Bannerlord
 {

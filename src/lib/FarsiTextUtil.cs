@@ -1,10 +1,8 @@
 using System.Linq;
 using System;
-using FarsiSupport.lib;
 using System.Text;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using FarsiSupport;
 
 namespace FarsiSupport.lib
 {
