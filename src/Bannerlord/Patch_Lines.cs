@@ -65,8 +65,7 @@ namespace FarsiSupport.Bannerlord
         {
             Type type = AccessTools.TypeByName("TaleWorlds.TwoDimension.Text");
             if (type == null) return null;
-            var method = AccessTools.Method(type, "RecalculateTextMesh", new Type[] { typeof(float) });
-            return method;
+            return AccessTools.Method(type, "RecalculateTextMesh", new Type[] { typeof(float) });
         }
 
         /// <summary>

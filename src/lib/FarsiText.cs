@@ -75,24 +75,24 @@ namespace FarsiSupport.lib
 
             // Arrays are sized in code points, not UTF-16 units, so a surrogate pair takes one
             // slot.
-            uint[] amptypes = text.ToUtf32Array();
-            int ln = amptypes.Length;
+            uint[] logicalText = text.ToUtf32Array();
+            int length = logicalText.Length;
 
-            uint[] pbtypes = new uint[ln];
-			uint[] amvtypes = new uint[ln];
-			int[] amptoamv = new int[ln]; int[] pbtopbv = new int[ln];
-			sbyte[] amlevels = new sbyte[ln];
+            uint[] baseDirection = new uint[length];
+			uint[] visualText = new uint[length];
+			int[] logicalToVisual = new int[length]; int[] visualToLogical = new int[length];
+			sbyte[] embeddingLevels = new sbyte[length];
 
-            // The paragraph direction goes in the first slot of pbtypes.
-            pbtypes[0] = pba_dir;
+            // The paragraph direction goes in the first slot of baseDirection.
+            baseDirection[0] = pba_dir;
 
-            FriBidiSharpMain.Log2vis(amptypes, amptypes.Length, pbtypes, amvtypes, amptoamv, pbtopbv, amlevels); //log2vis
+            FriBidiSharpMain.Log2vis(logicalText, logicalText.Length, baseDirection, visualText, logicalToVisual, visualToLogical, embeddingLevels); //log2vis
 
             // Drops direction and isolate marks from the visual result, including those added by
             // ARstringFix, Isolate and Ucharencode.
-            amvtypes = RemoveGchar(amvtypes);
+            visualText = RemoveGchar(visualText);
 
-            return amvtypes.Utf16string();
+            return visualText.Utf16string();
 
         }
         #endregion
@@ -104,9 +104,7 @@ namespace FarsiSupport.lib
             // U+202A–U+202E, 8294–8297 are U+2066–U+2069, and 65279 is U+FEFF.
             var bidiChars = new HashSet<uint> {8206, 8207, 1564, 8234, 8235, 8237, 8238, 8236, 8294, 8295, 8296, 8297, 65279 };
 
-            uint[] filteredArray = a.Where(codePoint => !bidiChars.Contains(codePoint)).ToArray();
-            
-            return filteredArray;
+            return a.Where(codePoint => !bidiChars.Contains(codePoint)).ToArray();
         }
         #endregion
 
@@ -128,9 +126,7 @@ namespace FarsiSupport.lib
 
             return ArabicSolidRegex.Replace(input, match =>
             {
-                string temp1 = PLog2vis(match.Value, dir); // Apply PLog2vis to the sequence
-                temp1 = IsolatedToCh(temp1);
-                return temp1;
+                return IsolatedToCh(PLog2vis(match.Value, dir));
             });
         }
 
