@@ -111,14 +111,14 @@ namespace FarsiSupport
             var settingInst = ASettings.Instance;
             if (settingInst != null)
             {
-                string[] _AvailableFonts = FontManager.GetAvailableFonts();
+                string[] availableFonts = FontManager.GetAvailableFonts();
                 // With no fonts found, both dropdowns are left as they were.
-                if (_AvailableFonts.Length > 0) //Load available fonts
+                if (availableFonts.Length > 0) //Load available fonts
                 {
                     // Each call replaces both dropdowns, starting at the first font before the
                     // saved choice is restored.
-                    settingInst.Font1 = new Dropdown<string>(_AvailableFonts, 0);
-                    settingInst.Font2 = new Dropdown<string>(_AvailableFonts, 0);
+                    settingInst.Font1 = new Dropdown<string>(availableFonts, 0);
+                    settingInst.Font2 = new Dropdown<string>(availableFonts, 0);
 
                     // Reading Font1 here goes through its getter, so Updatescale can run for the
                     // list's first entry first and then, on the next read, for the restored font.
@@ -160,22 +160,22 @@ namespace FarsiSupport
                 Activelang = TaleWorlds.Localization.MBTextManager.ActiveTextLanguage;
                 // Lang shows "nothing" for English and the active language name otherwise.
                 ASettings.Instanc.Lang = Notallowedlang(Activelang);
-                Uch = Ucharencode(Uch);
+                DirectionMarks = EncodeDirectionMarks(DirectionMarks);
             }
         }
 
         /// <summary>
         /// Two-element pair: the opening mark is at index 0 and the closing mark at index 1.
-        /// Ucharencode writes into this same array.
+        /// EncodeDirectionMarks writes into this same array.
         /// </summary>
-        public static char[] Uch { get; private set; } = new char[2];
+        public static char[] DirectionMarks { get; private set; } = new char[2];
 
         /// <summary>
         /// Fills ch in place and returns it. A null or empty TextMode leaves the previous marks
         /// untouched. An unknown mode sets both to '\0', which ARstringFix treats as "add no
         /// marks".
         /// </summary>
-        public static char[] Ucharencode(char[] ch)
+        public static char[] EncodeDirectionMarks(char[] ch)
         {
             string code = TextMode;
             

@@ -5,7 +5,7 @@ namespace FarsiSupport
 {
     public class SubModule : MBSubModuleBase
     {
-        public static bool ArabicSupportscreenload {get; private set;} = false;
+        public static bool ActivationMessageShown {get; private set;} = false;
         
         protected override void OnSubModuleLoad()
         {
@@ -29,10 +29,10 @@ namespace FarsiSupport
 
             // This hook can run again on returning to the initial screen. The flag shows the
             // activation message once per session, while the next message appears every time.
-            if(!ArabicSupportscreenload)
+            if(!ActivationMessageShown)
             {
                 ArMBUtil.ShowLocalizedMessage("پشتیبانی فارسی فعال است", ArMBUtil.Green);
-                ArabicSupportscreenload = true;
+                ActivationMessageShown = true;
             }
 
             ArMBUtil.ShowLocalizedMessage("Farsisupport در NexusMods: taldevia.68", ArMBUtil.Orange);

@@ -88,7 +88,7 @@ public class SettingsTests
         {
             settings.TextMode.SelectedValue = mode;
             FarsiSettingsVar.UpdateFromSettings();
-            Assert.Equal(new[] { open, close }, FarsiSettingsVar.Uch);
+            Assert.Equal(new[] { open, close }, FarsiSettingsVar.DirectionMarks);
         }
         Assert.Equal("\uFEE1\uFEFC\uFEB3 abc", Program.Show("abc سلام").Item1.Value);
         settings.TextMode.SelectedValue = "LTR";

@@ -43,9 +43,9 @@ namespace FarsiSupport.Bannerlord
         /// </summary>
         public static void ShowLocalizedMessage(string msg, uint color = 16777215)
         {
-            var color2 = TaleWorlds.Library.Color.FromUint(color);
+            var messageColor = TaleWorlds.Library.Color.FromUint(color);
             var content = new TaleWorlds.Localization.TextObject(msg, null).ToString();
-            var message = new TaleWorlds.Library.InformationMessage(FarsiTextUtil.ARtext(content, "rtl"), color2);
+            var message = new TaleWorlds.Library.InformationMessage(FarsiTextUtil.ARtext(content, "rtl"), messageColor);
             TaleWorlds.Library.InformationManager.DisplayMessage(message);
         }
 

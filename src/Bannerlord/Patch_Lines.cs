@@ -20,8 +20,8 @@ namespace FarsiSupport.Bannerlord
         public static void LineRe(object __instance)
         {
             FarsiSettingsVar.UpdateFromSettings();
-            string ae = MBTextManager.ActiveTextLanguage;
-            if (ae == "English" || ae == null) return;
+            string activeLanguage = MBTextManager.ActiveTextLanguage;
+            if (activeLanguage == "English" || activeLanguage == null) return;
             if (__instance == null) return;
 
             var type = __instance.GetType();
@@ -76,8 +76,8 @@ namespace FarsiSupport.Bannerlord
         {
             var list = new List<CodeInstruction>(instructions);
 
-            var dynMethod = AccessTools.Method(typeof(PatchTextLines), nameof(ReverseTokens));
-            if (dynMethod == null)
+            var reverseTokensMethod = AccessTools.Method(typeof(PatchTextLines), nameof(ReverseTokens));
+            if (reverseTokensMethod == null)
             {
                 return list;
             }
@@ -124,10 +124,10 @@ namespace FarsiSupport.Bannerlord
 
             for (int i = 0; i < list.Count; i++)
             {
-                var inlist = list[i];
-                if (inlist.opcode == OpCodes.Callvirt)
+                var instr = list[i];
+                if (instr.opcode == OpCodes.Callvirt)
                 {
-                    if (inlist.operand is MethodInfo minfo)
+                    if (instr.operand is MethodInfo minfo)
                     {
                         var declType = minfo.DeclaringType;
                         var nameMatch = minfo.Name == "Refresh";
@@ -138,7 +138,7 @@ namespace FarsiSupport.Bannerlord
                             // Refresh sees is unchanged.
                             list.Insert(i, new CodeInstruction(OpCodes.Ldloc_S, textOutputLocal));
                             list.Insert(i + 1, new CodeInstruction(OpCodes.Ldarg_0));
-                            list.Insert(i + 2, new CodeInstruction(OpCodes.Call, dynMethod));
+                            list.Insert(i + 2, new CodeInstruction(OpCodes.Call, reverseTokensMethod));
                             // Skips the three inserted instructions; together with the loop's own
                             // increment, this also steps over the Refresh call, so it is never
                             // matched again.
@@ -162,8 +162,8 @@ namespace FarsiSupport.Bannerlord
         public static void ReverseTokens(object textOutputObj, object textObj)
         {
             FarsiSettingsVar.UpdateFromSettings();
-            string ae = MBTextManager.ActiveTextLanguage;
-            if (ae == "English" || ae == null) return;
+            string activeLanguage = MBTextManager.ActiveTextLanguage;
+            if (activeLanguage == "English" || activeLanguage == null) return;
             if (textOutputObj == null || LineCountProperty == null) return;
             var valueProp = AccessTools.Property(textObj.GetType(), "Value");
             if (valueProp == null || !(valueProp.GetValue(textObj) is string text) || !lib.FarsiTextUtil.AnyArabic(text)) return;

@@ -11,7 +11,7 @@ namespace FarsiSupport.Bannerlord
         /// Holds the last shaped output. A value equal to it is already shaped and passes through,
         /// so it is not shaped twice. Only one value is remembered.
         /// </summary>
-        static string oldtext3 = "";
+        static string lastShapedText = "";
 
         [HarmonyPrefix]
         public static void PrefixText(ref string value)
@@ -23,7 +23,7 @@ namespace FarsiSupport.Bannerlord
                 return;
             }
 
-            if (oldtext3 == value)
+            if (lastShapedText == value)
             {
                 return;
             }
@@ -32,8 +32,8 @@ namespace FarsiSupport.Bannerlord
 
             if (FarsiSupport.lib.FarsiTextUtil.ContainsArabic(value))
             {
-                value = FarsiSupport.lib.FarsiTextUtil.ARtextformat(value, FarsiSettingsVar.Uch[0], FarsiSettingsVar.Uch[1], "");
-                oldtext3 = value;
+                value = FarsiSupport.lib.FarsiTextUtil.ARtextformat(value, FarsiSettingsVar.DirectionMarks[0], FarsiSettingsVar.DirectionMarks[1], "");
+                lastShapedText = value;
             }
         }
     }
@@ -41,7 +41,7 @@ namespace FarsiSupport.Bannerlord
     [HarmonyPatch(typeof(RichText), "set_Value")]
     public static class PatchTDRichText
     {
-        static string oldtext2 = "";
+        static string lastShapedText = "";
 
         [HarmonyPrefix]
         public static void PrefixRichText(ref string value)
@@ -52,7 +52,7 @@ namespace FarsiSupport.Bannerlord
                 return;
             }
 
-            if (oldtext2 == value)
+            if (lastShapedText == value)
             {
                 return;
             }
@@ -64,8 +64,8 @@ namespace FarsiSupport.Bannerlord
                 // Isolate runs with the '<' and '>' delimiters before ARtextformat, so formatting
                 // receives its result.
                 value = FarsiSupport.lib.FarsiTextUtil.Isolate(value, '<', '>');
-                value = FarsiSupport.lib.FarsiTextUtil.ARtextformat(value, FarsiSettingsVar.Uch[0], FarsiSettingsVar.Uch[1], "");
-                oldtext2 = value;
+                value = FarsiSupport.lib.FarsiTextUtil.ARtextformat(value, FarsiSettingsVar.DirectionMarks[0], FarsiSettingsVar.DirectionMarks[1], "");
+                lastShapedText = value;
             }
         }
     }

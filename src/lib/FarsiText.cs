@@ -28,17 +28,17 @@ namespace FarsiSupport.lib
             // Arabic check
             if (text.Any(c => (c >= 0xFB50 && c <= 0xFDFF) || (c >= 0xFE70 && c <= 0xFEFC)))
             {
-                // Text that already holds presentation forms goes through Gar first, so those runs
-                // are reordered and turned back into base letters before the whole line is
-                // reordered.
+                // Text that already holds presentation forms goes through NormalizeShapedRuns first,
+                // so those runs are reordered and turned back into base letters before the whole
+                // line is reordered.
                 if (Fdir != default)
                 {
-                    text = PLog2vis(Fdir + Gar(text,dir) + Edir, dir); 
+                    text = PLog2vis(Fdir + NormalizeShapedRuns(text,dir) + Edir, dir); 
                     
                 }
                 else
                 { 
-                    text = PLog2vis(Gar(text, dir), dir);
+                    text = PLog2vis(NormalizeShapedRuns(text, dir), dir);
                 }
             }
             else 
@@ -89,16 +89,16 @@ namespace FarsiSupport.lib
             FriBidiSharpMain.Log2vis(logicalText, logicalText.Length, baseDirection, visualText, logicalToVisual, visualToLogical, embeddingLevels); //log2vis
 
             // Drops direction and isolate marks from the visual result, including those added by
-            // ARstringFix, Isolate and Ucharencode.
-            visualText = RemoveGchar(visualText);
+            // ARstringFix, Isolate and EncodeDirectionMarks.
+            visualText = RemoveBidiMarks(visualText);
 
             return visualText.Utf16string();
 
         }
         #endregion
 
-        #region RemoveGchar
-        public static uint[] RemoveGchar(uint[] a)
+        #region RemoveBidiMarks
+        public static uint[] RemoveBidiMarks(uint[] a)
         {
             // Decimal code points: 8206–8207 are U+200E–U+200F, 1564 is U+061C, 8234–8238 are
             // U+202A–U+202E, 8294–8297 are U+2066–U+2069, and 65279 is U+FEFF.
@@ -108,7 +108,7 @@ namespace FarsiSupport.lib
         }
         #endregion
 
-        #region OtherFunction
+        #region NormalizeShapedRuns
         /// <summary>
         /// Matches a run that starts and ends with a presentation-form character and has no base
         /// Arabic or Persian letter in between. For example, two shaped words separated by a space
@@ -120,7 +120,7 @@ namespace FarsiSupport.lib
         /// Each matched run is reordered on its own with the same direction and then converted back
         /// to base letters. Text outside the matches is untouched.
         /// </summary>
-        public static string Gar(string input, uint dir)
+        public static string NormalizeShapedRuns(string input, uint dir)
         {
             if (string.IsNullOrEmpty(input)) { return input; }
 

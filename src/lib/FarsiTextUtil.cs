@@ -17,17 +17,17 @@ namespace FarsiSupport.lib
         private static uint dir;
         #endregion
 
-        #region Gravestonetag
+        #region Isolate
 
         /// <summary>
         /// Only acts when the delimiters are '&lt;' and '&gt;' and the input holds both; otherwise
         /// the input is returned unchanged.
         /// </summary>
-        public static string Isolate(string input, char Fristchar, char lastChar)
+        public static string Isolate(string input, char firstChar, char lastChar)
         {
             if (string.IsNullOrEmpty(input)) return input;
 
-            if (Fristchar == '<' && lastChar == '>')
+            if (firstChar == '<' && lastChar == '>')
             {
                 if (input.Contains('<') && input.Contains('>'))
                 {
