@@ -23,12 +23,6 @@ namespace FarsiSupport
 
         public override string FormatType => "json";
 
-        /// <summary>
-        /// Alias for MCM's Instance. It is null until MCM has created the settings, which
-        /// FarsiSettingsVar checks.
-        /// </summary>
-        public static ASettings Instanc => Instance;
-
         [SettingPropertyGroup("{=ARS_10063}Font settings")]
         [SettingPropertyText("{=ARS_10070}Apply changes to the language", HintText = "", RequireRestart = false, Order = 1)]
         public string Lang { get; set; }
@@ -154,12 +148,12 @@ namespace FarsiSupport
         /// </summary>
         public static void UpdateFromSettings()
         {
-            if (ASettings.Instanc != null)
+            if (ASettings.Instance != null)
             {
-                TextMode = ASettings.Instanc.TextMode.SelectedValue;
+                TextMode = ASettings.Instance.TextMode.SelectedValue;
                 Activelang = TaleWorlds.Localization.MBTextManager.ActiveTextLanguage;
                 // Lang shows "nothing" for English and the active language name otherwise.
-                ASettings.Instanc.Lang = Notallowedlang(Activelang);
+                ASettings.Instance.Lang = Notallowedlang(Activelang);
                 DirectionMarks = EncodeDirectionMarks(DirectionMarks);
             }
         }

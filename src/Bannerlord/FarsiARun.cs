@@ -27,13 +27,13 @@ namespace FarsiSupport.Bannerlord
         /// <summary>
         /// Packed colour values passed to Color.FromUint.
         /// </summary>
-        public static readonly uint Orange = 16744192;
-        public static readonly uint Orangered = 14906114;
-        public static readonly uint Green = 4282569842;
-        public static readonly uint Red = 12517376;
-        public static readonly uint Grey = 14606046;
-        public static readonly uint Yellow = 15120402;
-        public static readonly uint White = 16777215;
+        public const uint Orange = 16744192;
+        public const uint Orangered = 14906114;
+        public const uint Green = 4282569842;
+        public const uint Red = 12517376;
+        public const uint Grey = 14606046;
+        public const uint Yellow = 15120402;
+        public const uint White = 16777215;
         #endregion
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace FarsiSupport.Bannerlord
         /// text for the active language. The result is then shaped right-to-left. The default
         /// colour equals White.
         /// </summary>
-        public static void ShowLocalizedMessage(string msg, uint color = 16777215)
+        public static void ShowLocalizedMessage(string msg, uint color = White)
         {
             var messageColor = TaleWorlds.Library.Color.FromUint(color);
             var content = new TaleWorlds.Localization.TextObject(msg, null).ToString();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using System.IO;
-using MCM.Abstractions.Base.Global;
 
 namespace FarsiSupport.Bannerlord
 {
@@ -116,7 +115,7 @@ namespace FarsiSupport.Bannerlord
         public static string GetpreviousFonts(int dfontselect)
         {
             string orfont = "";
-            string activelangid = ASettings.Instanc.Lang;
+            string activelangid = ASettings.Instance.Lang;
             string[] languageFiles = FontManager.GetLanguageFiles();
 
             foreach (var langFile in languageFiles)
@@ -192,7 +191,7 @@ namespace FarsiSupport.Bannerlord
 
             Updateactive = true;
 
-            string activelangid = ASettings.Instanc.Lang;
+            string activelangid = ASettings.Instance.Lang;
             string[] languageFiles = FontManager.GetLanguageFiles();
 
             foreach (var langFile in languageFiles)
@@ -271,7 +270,7 @@ namespace FarsiSupport.Bannerlord
 
             if (infoElement != null)
             {
-                var scaleAttribute = infoElement?.Attribute("customScale");
+                var scaleAttribute = infoElement.Attribute("customScale");
                 if (scaleAttribute != null)
                 {
                     // The read branch parses with the invariant culture, so "1.5" stays 1.5 under
@@ -281,15 +280,15 @@ namespace FarsiSupport.Bannerlord
                         scaleAttribute.Value = fontScale;
                         xmlDoc.Save(fontPath);
                     }
-                    else if (float.TryParse(scaleAttribute.Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var scale) == true)
+                    else if (float.TryParse(scaleAttribute.Value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var scale))
                     {
                         if (dropnum == 1)
                         {
-                            GlobalSettings<ASettings>.Instance.Fontsize1 = scale;
+                            ASettings.Instance.Fontsize1 = scale;
                         }
                         else if (dropnum == 2)
                         {
-                            GlobalSettings<ASettings>.Instance.Fontsize2 = scale;
+                            ASettings.Instance.Fontsize2 = scale;
                         }
                     }
                 }
